@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class ItemSpawnBox : MonoBehaviour
+{
+    public ToolBase ToolPrefab;
+
+    /// <summary>
+    /// Every call makes a fresh tool, with no limit on count.
+    /// </summary>
+    public ToolBase Activate()
+    {
+        var item = Instantiate(ToolPrefab);
+
+        return item;
+    }
+}

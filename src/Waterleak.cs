@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses only the base repairable behaviour. Nothing here changes its health.
+/// </summary>
+public class Waterleak : RepairableEntityBase
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}
