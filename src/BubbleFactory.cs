@@ -1,15 +1,5 @@
 using UnityEngine;
 
-public enum eToolType
-{
-    Nothing = 0,
-    PressureValve = 1,
-    Tape = 2,
-    Axe = 3,
-    TentacleRepellant = 4,
-    WD41 = 5
-}
-
 /// <summary>
 /// Scene singleton that instantiates the condition bubble prefab for each tool type and the
 /// highlight bubble drawn over one.

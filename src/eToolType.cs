@@ -6,10 +6,10 @@ using System;
 [Serializable]
 public enum eToolType
 {
-	PressureValve,
-	Tape,
-	Axe,
-	TentacleRepellant,
-	WD41,
-	Nothing
+	Nothing = 0,
+	PressureValve = 1,
+	Tape = 2,
+	Axe = 3,
+	TentacleRepellant = 4,
+	WD41 = 5
 }
