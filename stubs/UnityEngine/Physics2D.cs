@@ -65,11 +65,12 @@ namespace UnityEngine
             foreach (var body in GameLoop.Components<Rigidbody2D>()) body.Step();
 
             var colliders = GameLoop.Components<Collider2D>();
+            var bodies = colliders.Select(c => c.GetComponent<Rigidbody2D>()).ToList();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     var pair = (colliders[i], colliders[j]);
-                    bool touching = Touching(colliders[i], colliders[j]);
+                    bool touching = Touching(colliders[i], bodies[i], colliders[j], bodies[j]);
                     if (touching && !contacts.ContainsKey(pair))
                     {
                         contacts[pair] = pair.Item1.isTrigger || pair.Item2.isTrigger;
@@ -95,10 +96,8 @@ namespace UnityEngine
         /// <summary>
         /// At least one side needs a simulated body, and a body that is not simulated takes no part.
         /// </summary>
-        private static bool Touching(Collider2D a, Collider2D b)
+        private static bool Touching(Collider2D a, Rigidbody2D bodyA, Collider2D b, Rigidbody2D bodyB)
         {
-            var bodyA = a.GetComponent<Rigidbody2D>();
-            var bodyB = b.GetComponent<Rigidbody2D>();
             if (bodyA is null && bodyB is null || bodyA is { simulated: false } || bodyB is { simulated: false }) return false;
             if (_ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer))) return false;
 
