@@ -186,7 +186,7 @@ public static class Scenes
         Box(gameObject, 2, 2);
         var repairable = gameObject.AddComponent<T>();
         repairable.NeededRepairTools = tools;
-        repairable.maxHp = repairable.currentHp = 100;
+        repairable.maxHp = 100;
         return repairable;
     }
 

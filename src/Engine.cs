@@ -16,7 +16,7 @@ public class Engine : RepairableEntityBase
     // Start is called before the first frame update
     void Start()
     {
-        
+        currentHp = maxHp;
     }
 
     // Update is called once per frame

@@ -20,7 +20,7 @@ public class Oxygenrecycler : RepairableEntityBase
     // Start is called before the first frame update
     void Start()
     {
-
+        currentHp = maxHp;
     }
 
     // Update is called once per frame

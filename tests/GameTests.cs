@@ -271,6 +271,7 @@ public class GameTests
     {
         var engine = Find<Engine>();
         var manager = Find<DamageDealerManager>();
+        GameLoop.Run(1);
         engine.damageSpeed = 0;
         engine.currentHp = 0;
         GameLoop.Run(50);
@@ -288,7 +289,13 @@ public class GameTests
     [Fact]
     public void AnEmptyOxygenRecyclerEndsTheGame()
     {
-        Find<Oxygenrecycler>().currentHp = 0;
+        // The layout leaves health at its default; Start fills it.
+        var oxygen = Find<Oxygenrecycler>();
+        GameLoop.Run(1);
+        Assert.Equal(1, Scene);
+        Assert.InRange(oxygen.currentHp, 99.9f, 100);
+
+        oxygen.currentHp = 0;
         GameLoop.Run(1);
         Assert.Equal(0, Scene);
     }
