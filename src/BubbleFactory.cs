@@ -51,8 +51,6 @@ public class BubbleFactory : MonoBehaviour
 
     public Transform CreateBubbleForeground(Transform parent)
     {
-        var bubble = Instantiate(BubbleBackground, parent);
-
-        return bubble;
+        return Instantiate(BubbleBackground, parent);
     }
 }

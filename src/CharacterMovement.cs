@@ -41,8 +41,7 @@ public class CharacterMovement : MonoBehaviour
         // With empty hands, a tool in range wins over a spawn box. While holding a tool, any
         // repairable in range means a repair attempt, and the tool is kept if none match. With no
         // repairable in range, the tool is dropped.
-        bool actionButton = player.GetButtonDown("Action");
-        if (actionButton)
+        if (player.GetButtonDown("Action"))
         {
             if (_inventoryItem == null)
             {
@@ -192,9 +191,7 @@ public class CharacterMovement : MonoBehaviour
     private bool TrySpawnTool(ItemSpawnBox spawnBox)
     {
         // Each activation puts a new tool instance straight into the hand.
-        var tool = spawnBox.Activate();
-
-        _inventoryItem = tool;
+        _inventoryItem = spawnBox.Activate();
         _inventoryItem.SetSpriteWithoutOutline();
         return true;
     }

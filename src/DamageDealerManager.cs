@@ -34,8 +34,7 @@ public class DamageDealerManager : MonoBehaviour
     {
         foreach (var entity in _repairableEntities)
         {
-            var neededTool = entity.GetNextNeededTool();
-            entity.AddRepairCondition(neededTool);
+            entity.AddRepairCondition(entity.GetNextNeededTool());
         }
     }
 

@@ -9,8 +9,6 @@ public class ItemSpawnBox : MonoBehaviour
     /// </summary>
     public ToolBase Activate()
     {
-        var item = Instantiate(ToolPrefab);
-
-        return item;
+        return Instantiate(ToolPrefab);
     }
 }

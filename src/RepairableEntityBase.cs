@@ -81,8 +81,6 @@ public class RepairableEntityBase : MonoBehaviour
         if (length == 0) return eToolType.Nothing;
 
         int index = Random.Range(0, length);
-        var tool = NeededRepairTools[index];
-
-        return tool;
+        return NeededRepairTools[index];
     }
 }
