@@ -16,7 +16,7 @@ public class DamageDealerManager : MonoBehaviour
 
     public List<CharacterMovement> characters ;
 
-    private float _roundELapsed = 0;
+    private float _roundElapsed = 0;
     private float _travelUpdateElapsed = 0;
     private float _distanceTravelled = 0;
 
@@ -53,12 +53,12 @@ public class DamageDealerManager : MonoBehaviour
     {
      
        
-        _roundELapsed += Time.deltaTime;
+        _roundElapsed += Time.deltaTime;
 
-        if (_roundELapsed >= RoundTime)
+        if (_roundElapsed >= RoundTime)
         {
             // Subtracting keeps the overshoot so intervals do not drift.
-            _roundELapsed -= RoundTime;
+            _roundElapsed -= RoundTime;
             StartNewRound();
         }
 
