@@ -82,7 +82,7 @@ public class CharacterMovement : MonoBehaviour
         if (player.GetButtonUp("throw")&& _inventoryItem != null)
         {
             
-            transform.localScale = new Vector3(1f, 1f, 1f);
+            transform.localScale = Vector3.one;
             aimIndicator.SetActive(false);
             float vertical = player.GetAxis("Aim Vertical");
             float horizontal = player.GetAxis("Aim Horizontal");
