@@ -1,4 +1,4 @@
-// The start: does Unity's part for the game. It lays out the title (build scene 0) and the ship
+// The host: does Unity's part for the game. It lays out the title (build scene 0) and the ship
 // (build scene 1), loads the title, then reads typed input: "P ACTION VALUE" sets an action of
 // Rewired player P, and a bare number N runs N frames and prints the view.
 using System;

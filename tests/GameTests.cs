@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each of the game's jobs, played in the scenes as the start lays them out, with input set as
+/// Each thing the game does, played in the scenes as the host lays them out, with input set as
 /// typed input sets it.
 /// </summary>
 public class GameTests

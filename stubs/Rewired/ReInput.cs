@@ -1,5 +1,5 @@
 // Stand-in for the Rewired input plug-in, which can't be had here: each player's actions hold the
-// values that the start sets from typed input.
+// values that the host sets from typed input.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

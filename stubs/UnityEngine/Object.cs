@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine, which can't be had here: objects, components, transforms and the
-// messages Unity sends to scripts. Only the members that the game's scripts and the start call.
+// messages Unity sends to scripts. Only the members that the game's scripts and the host call.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

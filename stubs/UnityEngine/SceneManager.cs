@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's scene manager, which can't be had here: the start registers how
+// Stand-in for the Unity engine's scene manager, which can't be had here: the host registers how
 // each build scene is laid out, and a load lays it out anew.
 using System;
 using System.Collections.Generic;
@@ -22,7 +22,7 @@ namespace UnityEngine.SceneManagement
         internal static bool loading;
 
         /// <summary>
-        /// Stand-in only: how the start lays out the scene with that build index.
+        /// Stand-in only: how the host lays out the scene with that build index.
         /// </summary>
         public static void AddScene(int buildIndex, Action layout) => _layouts[buildIndex] = layout;
 
