@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Uses only the base repairable behaviour. Nothing here changes its health after Start sets it to max.
+/// Uses only the base repairable behaviour. Nothing here changes its health after Start sets it
+/// to max.
 /// </summary>
 public class Waterleak : RepairableEntityBase
 {
